@@ -662,6 +662,7 @@ public class player : MonoBehaviour {
 								if(p.y<5&&p.y>-5)
 								{	Instantiate(fishy,new Vector3(p.x,p.y,0),Quaternion.identity);}
 								else{	Instantiate(fishy,new Vector3(p.x,-2f,0),Quaternion.identity);}
+								PlayerPrefs.SetInt("fish",1);
 
 								throwfish=false;
 								throw_timer=1.3f;
