@@ -205,8 +205,8 @@ public class Host {
 			if (o.camera != null) {
 				line += " far " + o.camera.farClipPlane + " listener " + (o.GetComponent<AudioListener>().enabled ? "on" : "off");
 			}
-			foreach (Collider[] pair in Physics.ignored.Where(p => p[0] == o.collider).GroupBy(p => p[1].tag).Select(g => g.First())) {
-				line += " passes " + pair[1].tag;
+			foreach (string tag in Physics.ignored.Where(p => p.Item1 == o.collider).Select(p => p.Item2.tag).Distinct()) {
+				line += " passes " + tag;
 			}
 			Console.WriteLine(line);
 		}

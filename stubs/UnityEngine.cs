@@ -161,9 +161,9 @@ namespace UnityEngine {
 
 	public static class Physics {
 		// Each pair whose collisions were switched off.
-		public static readonly List<Collider[]> ignored = new List<Collider[]>();
+		public static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
 
-		public static void IgnoreCollision(Collider a, Collider b) { ignored.Add(new Collider[] { a, b }); }
+		public static void IgnoreCollision(Collider a, Collider b) { ignored.Add((a, b)); }
 	}
 
 	public class Animator : Behaviour {
