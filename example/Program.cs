@@ -79,9 +79,9 @@ public class Host {
 				GameObject moved = Find(w[1]);
 				moved.transform.position = new Vector3(Number(w[2]), Number(w[3]), moved.transform.position.z);
 				break;
-			case "focus 2":
+			case "focus 2" when w[1] == "off":
 				foreach (GameObject o in GameObject.scene.ToList()) {
-					Send(o, "OnApplicationFocus", w[1] == "on");
+					Send(o, "OnApplicationFocus", false);
 				}
 				break;
 			case "show 1": Show(); break;
