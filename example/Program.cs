@@ -61,7 +61,7 @@ public class Host {
 			case "exit 3":
 				GameObject a = Find(w[1]), b = Find(w[2]);
 				string message = w[0] == "enter" ? "OnTriggerEnter" : "OnTriggerExit";
-				triggers.RemoveAll(t => t[0] == a && t[1] == b);
+				triggers.RemoveAll(t => t.Contains(a) && t.Contains(b));
 				if (w[0] == "enter") {
 					triggers.Add(new GameObject[] { a, b });
 				}
