@@ -30,6 +30,7 @@ public class PenguinAI : MonoBehaviour {
 	private GameObject leftfall;
 	private GameObject rightfall;
 	private float hunger = 100;
+	private bool crowding;
 	private GameObject ice;
 	
 	private float buttonw;
@@ -187,7 +188,7 @@ public class PenguinAI : MonoBehaviour {
 				anim.SetTrigger ("sitleft");
 			}
 			if (spawn && !spawnleft) {
-				gameObject.rigidbody.AddForce(Vector3.left * Time.fixedDeltaTime * 130);
+				gameObject.rigidbody.AddForce(Vector3.left * Time.deltaTime * 130);
 				anim.SetTrigger ("sitleft");
 			}
 			
@@ -368,8 +369,9 @@ public class PenguinAI : MonoBehaviour {
 				//ставим бул тру этим бул начинаются таймеры
 			}
 			
-			// The knock is applied once start counts down from 0.5 after the press.
-			if (beat) {
+			// The knock is applied once start counts down from 0.5 after the press. OnGUI runs
+			// more than once a frame, so only the repaint pass counts the time.
+			if (beat && Event.current.type == EventType.Repaint) {
 				start -= Time.deltaTime;
 				
 				if (start < 0) {
@@ -421,6 +423,7 @@ public class PenguinAI : MonoBehaviour {
 		
 		if (other.tag == "kuzma" && hunger < 40) {
 			other.gameObject.GetComponent<player>().interference -= 0.1f;
+			crowding = true;
 		}
 		
 		if (other.tag == "fishey") {
@@ -433,8 +436,10 @@ public class PenguinAI : MonoBehaviour {
 			attack = false;
 		}
 		
-		if (other.tag == "kuzma") {
+		// Only a penguin that slowed the player on entering gives the 0.1 back.
+		if (other.tag == "kuzma" && crowding) {
 			other.gameObject.GetComponent<player>().interference += 0.1f;
+			crowding = false;
 		}
 		
 		// When leaving the Finish trigger in the air, the penguin gets an impulse up and back

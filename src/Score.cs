@@ -16,9 +16,9 @@ public class Score : MonoBehaviour {
 		
 		size = korablik.transform.localScale;
 		
-		if (PlayerPrefs.GetInt("rescue") > 300) {
+		if (PlayerPrefs.GetInt("rescue") >= 300) {
 			// Both divisions are integer. Rescue 900 gives 900/300 = 3 and lowers the ship by 6/3
-			// = 2. Any rescue of 2100 or more gives 0, and exactly 300 matches neither branch.
+			// = 2. Any rescue of 2100 or more gives 0.
 			korablik.transform.position = new Vector3(korablik.transform.position.x, korablik.transform.position.y - 6/(PlayerPrefs.GetInt("rescue")/300), korablik.transform.position.z);
 		}
 		if (PlayerPrefs.GetInt("rescue") < 300) {

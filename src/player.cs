@@ -576,7 +576,7 @@ public class player : MonoBehaviour {
 		rescue+=Time.deltaTime;
 		if(rescue>1f)
 		{
-			rescue=0;
+			rescue-=1f;
 			// The countdown loses one second per second of scaled time. Once it drops below 0 the
 			// round ends as a win, and "ended" makes this happen only once.
 			PlayerPrefs.SetInt("rescue",PlayerPrefs.GetInt("rescue")-1);
@@ -752,7 +752,8 @@ public class player : MonoBehaviour {
 		if(other.tag=="fish")
 		{
 			success_fish=true;
-			active_catch = other.gameObject;
+			if(!success)
+				active_catch = other.gameObject;
 		}
 		if(other.tag=="vodka"){
 			success=true;

@@ -14,6 +14,8 @@ namespace UnityEngine {
 
 	public enum ForceMode { Force, Impulse }
 
+	public enum EventType { Repaint }
+
 	public class Object {
 		public string name;
 
@@ -236,6 +238,12 @@ namespace UnityEngine {
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "{0:0.#},{1:0.#} {2:0.#}x{3:0.#}", x, y, width, height);
 		}
+	}
+
+	// The GUI event that OnGUI is handling: the host calls OnGUI once a frame, as its repaint.
+	public class Event {
+		public static Event current = new Event();
+		public EventType type = EventType.Repaint;
 	}
 
 	public static class GUI {

@@ -252,6 +252,13 @@ public class JobTests : IDisposable {
 		Assert.InRange(At("pin").x, -2.1f, 1.1f);
 		Do("enter pin kuzma\nhold D 1");
 		Assert.InRange(At("kuzma").x, 6.2f, 6.45f);
+		// A fed penguin comes and goes meanwhile: it neither slows the hero nor gives anything back.
+		GameObject hungry = Get("pin");
+		hungry.tag = "Untagged";
+		UnityEngine.Object.Instantiate(Get("GameController").GetComponent<Spawner>().penguinPrefab, At("kuzma"), Quaternion.identity);
+		Do("wait 0.1\nenter pin kuzma\nexit pin kuzma");
+		Assert.Equal(0.9f, Hero.interference, 3);
+		hungry.tag = "pin";
 		Do("exit pin kuzma");
 		Assert.Equal(1, Hero.interference, 3);
 	}
