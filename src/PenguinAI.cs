@@ -6,20 +6,20 @@ using UnityEngine;
 /// "fish", "bear" and "kasatka".
 /// </summary>
 public class PenguinAI : MonoBehaviour {
-	private float start = 0.5f;
+	private float knock_delay = 0.5f;
 	public bool attack;
 	private GameObject player;
 	private Animator anim;
 	private bool beat;
 	public GameObject brizgi;
 	private bool briz;
-	private Collider penguin;
+	private Collider player_collider;
 	private Animator player_anim;
 	private GameObject fish;
 	private bool grounded;
 	private float groundedtime;
 	private bool away;
-	private float timer_jump;
+	private float growth;
 	private bool spawnleft;
 	private float kick;
 	private float run;
@@ -68,12 +68,12 @@ public class PenguinAI : MonoBehaviour {
 		
 		Physics.IgnoreCollision (collider, player.collider);
 		
-		// Integer roll of 1 to 5. It also feeds the size growth below.
-		timer_jump = Random.Range (1, 6);
+		// Integer roll of 1 to 5 for the size growth below.
+		growth = Random.Range (1, 6);
 		
 		// Each axis draws its own integer divisor from 20 to 49, so x and y can grow by different
 		// amounts. For example, 5/20 adds 0.25, and at the smallest 1/49 adds about 0.02.
-		transform.localScale += new Vector3(timer_jump/Random.Range (20, 50), timer_jump/Random.Range (20, 50), 0);
+		transform.localScale += new Vector3(growth/Random.Range (20, 50), growth/Random.Range (20, 50), 0);
 		// The grown scale is kept so later flips can mirror it with size.x*-1 without losing the
 		// growth.
 		size = transform.localScale; 
@@ -346,16 +346,16 @@ public class PenguinAI : MonoBehaviour {
 			
 				audio.Play ();
 				
-				// penguin holds the player's collider. Beyond 3 units the player swings sideways
-				// toward the penguin; within 3 units it swings to the front.
-				if (penguin.transform.position.x < transform.position.x) {
-					if (Mathf.Abs(penguin.transform.position.x - transform.position.x) > 3) {
+				// Beyond 3 units the player swings sideways toward the penguin; within 3 units it
+				// swings to the front.
+				if (player_collider.transform.position.x < transform.position.x) {
+					if (Mathf.Abs(player_collider.transform.position.x - transform.position.x) > 3) {
 						player_anim.SetTrigger ("hitright");
 					} else {
 						player_anim.SetTrigger ("hitfront");
 					}
-				} else if (penguin.transform.position.x > transform.position.x) {
-					if (Mathf.Abs(penguin.transform.position.x - transform.position.x) > 3) {
+				} else if (player_collider.transform.position.x > transform.position.x) {
+					if (Mathf.Abs(player_collider.transform.position.x - transform.position.x) > 3) {
 						player_anim.SetTrigger ("hitleft");
 					} else {
 						player_anim.SetTrigger ("hitfront");
@@ -369,15 +369,15 @@ public class PenguinAI : MonoBehaviour {
 				//ставим бул тру этим бул начинаются таймеры
 			}
 			
-			// The knock is applied once start counts down from 0.5 after the press. OnGUI runs
-			// more than once a frame, so only the repaint pass counts the time.
+			// The knock is applied once knock_delay counts down from 0.5 after the press. OnGUI
+			// runs more than once a frame, so only the repaint pass counts the time.
 			if (beat && Event.current.type == EventType.Repaint) {
-				start -= Time.deltaTime;
+				knock_delay -= Time.deltaTime;
 				
-				if (start < 0) {
+				if (knock_delay < 0) {
 					
-					if (penguin.transform.position.x < transform.position.x) {
-						if (Mathf.Abs(penguin.transform.position.x - transform.position.x) > 3) {
+					if (player_collider.transform.position.x < transform.position.x) {
+						if (Mathf.Abs(player_collider.transform.position.x - transform.position.x) > 3) {
 							// A side hit launches the penguin away from the player. A close hit
 							// drops it through the ice instead.
 							rigidbody.AddForce (new Vector2 (kick, kick_up));
@@ -386,8 +386,8 @@ public class PenguinAI : MonoBehaviour {
 		
 							anim.SetTrigger ("fallfront");
 						}
-					} else if (penguin.transform.position.x > transform.position.x) {
-						if (Mathf.Abs(penguin.transform.position.x - transform.position.x) > 3) {
+					} else if (player_collider.transform.position.x > transform.position.x) {
+						if (Mathf.Abs(player_collider.transform.position.x - transform.position.x) > 3) {
 							rigidbody.AddForce (new Vector2 (-1 * kick, kick_up));
 						} else {
 							Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").gameObject.collider);
@@ -404,7 +404,7 @@ public class PenguinAI : MonoBehaviour {
 					player_anim.ResetTrigger ("hitright");
 					player_anim.ResetTrigger ("hitfront");
 					
-					start = 0.5f;
+					knock_delay = 0.5f;
 					
 					beat = false;
 				}
@@ -415,7 +415,7 @@ public class PenguinAI : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 		// Hitting is allowed only while the player's temperature is above zero.
 		if (other.tag == "kuzma" && other.gameObject.GetComponent<player>().temperature > 0) {
-			penguin = other;
+			player_collider = other;
 			
 			attack = true;
 		}
@@ -486,14 +486,14 @@ public class PenguinAI : MonoBehaviour {
 	
 	void OnTriggerStay(Collider other) {
 		if (other.tag == "kuzma" && other.gameObject.GetComponent<player>().temperature > 0) {
-			penguin = other;
+			player_collider = other;
 			
 			attack = true;
 		}
 		
 		// A player at zero temperature or below keeps the hit button hidden.
 		if (other.tag == "kuzma" && other.gameObject.GetComponent<player>().temperature <= 0) {
-			penguin = other;
+			player_collider = other;
 			
 			attack = false;
 		}
