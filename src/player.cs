@@ -12,7 +12,7 @@ public class player : MonoBehaviour {
 
 	private bool attack;
 	private bool idle;
-	private bool success;
+	private bool success_vodka;
 	private bool success_fish;
 	private bool fall;
 	private bool throwfish;
@@ -51,7 +51,7 @@ public class player : MonoBehaviour {
 	public Texture2D monetki;
 	public Texture2D eng;public Texture2D rus;public Texture2D sound;public Texture2D nosound;public Texture2D penguin;public Texture2D kasatka;public Texture2D vodka;public Texture2D bear;
 	private Transform ice;
-	private Vector3 p;
+	private Vector3 tap_point;
 	public float temperature;
 	private Vector3 speed;
 	private float scrwidth;
@@ -87,13 +87,13 @@ public class player : MonoBehaviour {
 	private bool achivmentOnceF=true;
 	private bool achivmentOnceS=true;
 	private bool achivmentOnceT=true;
-	private bool achivmentOnceFF=true;
+	private bool achivmentOnceFrozen=true;
 	private bool achivmentOnceDie=true;
 	private bool AchivmentFallOnce=true;
 	public float interference=1f;
-	private bool flag1=true;
-	private bool flag2=true;
-	private bool flag3=true;
+	private bool achivmentOnceCold=true;
+	private bool achivmentOnceHeat=true;
+	private bool achivmentOnceWarm=true;
 
 	void Awake(){
 		Application.targetFrameRate=60;
@@ -382,7 +382,7 @@ public class player : MonoBehaviour {
 						float chance=Random.Range(-3+PlayerPrefs.GetInt("success"),8);
 						// A miss casts the float at depth -14. A catch casts it at -16 and marks
 						// the overlapped object as caught.
-						if((!success && !success_fish)||chance<0)
+						if((!success_vodka && !success_fish)||chance<0)
 						{
 							fishing=true;
 							Instantiate(poplavok,new Vector3(transform.position.x,-14,0),Quaternion.identity);
@@ -390,7 +390,7 @@ public class player : MonoBehaviour {
 							anim.SetTrigger("start_fish");
 						}
 					
-						if(!success && success_fish&&chance>=0)
+						if(!success_vodka && success_fish&&chance>=0)
 						{
 							fishing=true;
 							anim.SetTrigger("start_fish_ok");
@@ -409,7 +409,7 @@ public class player : MonoBehaviour {
 								PlayerPrefs.SetInt("fishCount",maxitem);
 							}
 						}
-						if(success && !success_fish&&chance>=0)
+						if(success_vodka && !success_fish&&chance>=0)
 						{
 							fishing=true;
 							anim.SetTrigger("start_fish_ok");
@@ -528,20 +528,20 @@ public class player : MonoBehaviour {
 		int r=PlayerPrefs.GetInt("rescue");
 		// Each threshold (under 7200, 3600 and 600 seconds left) is reported once per scene
 		// because of its flag.
-		if(r<7200&&flag1)
+		if(r<7200&&achivmentOnceCold)
 		{
 			Social.ReportProgress("ACHIEVEMENT_ID_PENGUIN_COLD",100d,(bool success)=>{});
-			flag1=false;
+			achivmentOnceCold=false;
 		}
-		if(r<3600&&flag2)
+		if(r<3600&&achivmentOnceHeat)
 		{
 			Social.ReportProgress("ACHIEVEMENT_ID_PENGUIN_HEAT",100d,(bool success)=>{});
-			flag2=false;
+			achivmentOnceHeat=false;
 		}
-		if(r<600&&flag3)
+		if(r<600&&achivmentOnceWarm)
 		{
 			Social.ReportProgress("ACHIEVEMENT_ID_WARM",100d,(bool success)=>{});
-			flag3=false;
+			achivmentOnceWarm=false;
 		}
 
 		if(fall&&AchivmentFallOnce)
@@ -648,20 +648,20 @@ public class player : MonoBehaviour {
 						anim.SetTrigger("return");
 						if(Input.GetMouseButton(0))
 						{
-							p=Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,Input.mousePosition.y,10));
+							tap_point=Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,Input.mousePosition.y,10));
 							// A tap inside this world rectangle cancels the throw without spending
 							// a fish. Any other tap drops a fish there; when the tap lies outside
 							// -5..5 in y, the fish is dropped at y = -2 instead.
-							if(p.y<-14&&p.y>-20&&p.x<-6&&p.x>-25)
+							if(tap_point.y<-14&&tap_point.y>-20&&tap_point.x<-6&&tap_point.x>-25)
 							{
 								throw_ready=false;
 								throwfish=false;
 							}
 							else{
 							
-								if(p.y<5&&p.y>-5)
-								{	Instantiate(fishy,new Vector3(p.x,p.y,0),Quaternion.identity);}
-								else{	Instantiate(fishy,new Vector3(p.x,-2f,0),Quaternion.identity);}
+								if(tap_point.y<5&&tap_point.y>-5)
+								{	Instantiate(fishy,new Vector3(tap_point.x,tap_point.y,0),Quaternion.identity);}
+								else{	Instantiate(fishy,new Vector3(tap_point.x,-2f,0),Quaternion.identity);}
 								PlayerPrefs.SetInt("fish",1);
 
 								throwfish=false;
@@ -689,7 +689,7 @@ public class player : MonoBehaviour {
 							catch_timer=2.3f;
 							anim.SetTrigger("return");
 							success_fish=false;
-							success=false;
+							success_vodka=false;
 							fishing=false;
 						}
 					}
@@ -735,10 +735,10 @@ public class player : MonoBehaviour {
 				glow.SetActive(false);
 				throwvodka=false;
 				PlayerPrefs.SetInt ("vodkaready",0);
-				if(achivmentOnceFF)
+				if(achivmentOnceFrozen)
 				{
 					Social.ReportProgress("ACHIEVEMENT_ID_ICE_MAN",100d,(bool suc)=>{});
-					achivmentOnceFF=false;
+					achivmentOnceFrozen=false;
 				}
 			}
 
@@ -752,11 +752,11 @@ public class player : MonoBehaviour {
 		if(other.tag=="fish")
 		{
 			success_fish=true;
-			if(!success)
+			if(!success_vodka)
 				active_catch = other.gameObject;
 		}
 		if(other.tag=="vodka"){
-			success=true;
+			success_vodka=true;
 			active_catch = other.gameObject;
 		}
 		if(other.tag=="left_fall")
@@ -777,7 +777,7 @@ public class player : MonoBehaviour {
 	void OnTriggerStay(Collider other){
 		// When a fish and a drink overlap the penguin at once, the fish flag is dropped, so the
 		// drink branch wins.
-		if(success&&success_fish)
+		if(success_vodka&&success_fish)
 		{
 			success_fish=false;
 		}
@@ -788,7 +788,7 @@ public class player : MonoBehaviour {
 			success_fish=false;
 		}
 		if(other.tag=="vodka"){
-			success=false;
+			success_vodka=false;
 		}
 	}
 	
