@@ -119,8 +119,8 @@ public class PenguinAI : MonoBehaviour {
 					Instantiate (brizgi, transform.position, Quaternion.identity);
 					briz = true;
 				}
-				gameObject.rigidbody.velocity = new Vector3(0, 0, 0);
-				gameObject.rigidbody.useGravity = false;
+				rigidbody.velocity = new Vector3(0, 0, 0);
+				rigidbody.useGravity = false;
 
 				if (transform.position.x < 0) {
 					anim.ResetTrigger ("fallfront");
@@ -149,8 +149,8 @@ public class PenguinAI : MonoBehaviour {
 					Instantiate (brizgi, transform.position, Quaternion.identity);
 					briz = true;
 				}
-				gameObject.rigidbody.velocity = new Vector3(0, 0, 0);
-				gameObject.rigidbody.useGravity = false;
+				rigidbody.velocity = new Vector3(0, 0, 0);
+				rigidbody.useGravity = false;
 
 				if (transform.position.x < GameObject.FindGameObjectWithTag ("kasatka").transform.position.x) {
 					anim.ResetTrigger ("fallfront");
@@ -184,11 +184,11 @@ public class PenguinAI : MonoBehaviour {
 			// While touching the spawn ice, the penguin is pushed toward the floe from the side it
 			// spawned on.
 			if (spawn && spawnleft) {
-				gameObject.rigidbody.AddForce(Vector3.right * Time.deltaTime * 130);
+				rigidbody.AddForce(Vector3.right * Time.deltaTime * 130);
 				anim.SetTrigger ("sitleft");
 			}
 			if (spawn && !spawnleft) {
-				gameObject.rigidbody.AddForce(Vector3.left * Time.deltaTime * 130);
+				rigidbody.AddForce(Vector3.left * Time.deltaTime * 130);
 				anim.SetTrigger ("sitleft");
 			}
 			
@@ -220,7 +220,7 @@ public class PenguinAI : MonoBehaviour {
 					transform.localScale = new Vector3(size.x*-1, size.y, size.z);
 				}
 				
-				Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").gameObject.collider);
+				Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").collider);
 			}
 			
 			if (PlayerPrefs.GetInt("bear") == 0)
@@ -294,7 +294,7 @@ public class PenguinAI : MonoBehaviour {
 						
 						hunger = 100;
 						
-						Destroy (fish.gameObject);
+						Destroy (fish);
 						PlayerPrefs.SetInt ("fish", 0);
 						
 						anim.SetTrigger ("idle");
@@ -382,20 +382,20 @@ public class PenguinAI : MonoBehaviour {
 							// drops it through the ice instead.
 							rigidbody.AddForce (new Vector2 (kick, kick_up));
 						} else {
-							Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").gameObject.collider);
+							Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").collider);
 		
 							anim.SetTrigger ("fallfront");
 						}
 					} else if (player_collider.transform.position.x > transform.position.x) {
 						if (Mathf.Abs(player_collider.transform.position.x - transform.position.x) > 3) {
-							rigidbody.AddForce (new Vector2 (-1 * kick, kick_up));
+							rigidbody.AddForce (new Vector2 (-kick, kick_up));
 						} else {
-							Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").gameObject.collider);
+							Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").collider);
 		
 							anim.SetTrigger ("fallfront");
 						}
 					} else {
-						Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").gameObject.collider);
+						Physics.IgnoreCollision (collider, GameObject.FindGameObjectWithTag ("mainice").collider);
 		
 						anim.SetTrigger ("fallfront");
 					}
@@ -445,13 +445,13 @@ public class PenguinAI : MonoBehaviour {
 		// When leaving the Finish trigger in the air, the penguin gets an impulse up and back
 		// toward the side it spawned on.
 		if (other.tag == "Finish" && spawnleft && !grounded) {
-			transform.rigidbody.AddForce(Vector3.up * 100, ForceMode.Impulse);
-			transform.rigidbody.AddForce(Vector3.left * 40, ForceMode.Impulse);
+			rigidbody.AddForce(Vector3.up * 100, ForceMode.Impulse);
+			rigidbody.AddForce(Vector3.left * 40, ForceMode.Impulse);
 		}
 		
 		if (other.tag == "Finish" && !spawnleft && !grounded) {
-			transform.rigidbody.AddForce(Vector3.up * 100, ForceMode.Impulse);
-			transform.rigidbody.AddForce(Vector3.right * 40, ForceMode.Impulse);
+			rigidbody.AddForce(Vector3.up * 100, ForceMode.Impulse);
+			rigidbody.AddForce(Vector3.right * 40, ForceMode.Impulse);
 		}
 	}
 	

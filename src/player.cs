@@ -133,7 +133,7 @@ public class player : MonoBehaviour {
 		Time.timeScale=1;
 		// The floe's centre of mass is set well below it, so it tends to swing back level instead
 		// of flipping.
-		ice.gameObject.rigidbody.centerOfMass=new Vector3(0,-6,0);
+		ice.rigidbody.centerOfMass=new Vector3(0,-6,0);
 	}
 
 	void OnGUI(){
@@ -321,7 +321,7 @@ public class player : MonoBehaviour {
 				if(PlayerPrefs.GetInt ("vodka")!=0){
 					// GUI.Button is evaluated first, so the button is drawn even when the other
 					// conditions block the action.
-					if(GUI.Button(new Rect(buttonw*0.2f,Screen.height-buttonh,buttonw,buttonh),vodka_num)&&!fishing&&!throwvodka&&!throwfish&&PlayerPrefs.GetInt ("vodka")>0&&!throwvodka&&temperature>0)
+					if(GUI.Button(new Rect(buttonw*0.2f,Screen.height-buttonh,buttonw,buttonh),vodka_num)&&!fishing&&!throwvodka&&!throwfish&&PlayerPrefs.GetInt ("vodka")>0&&temperature>0)
 					{
 						glow.SetActive(true);
 						anim.SetTrigger("return");
@@ -339,12 +339,12 @@ public class player : MonoBehaviour {
 							PlayerPrefs.SetInt ("vodkaready",0);
 						}
 					}
-					GUI.Label (new Rect(buttonw*0.8f,Screen.height-buttonh*1,buttonw/2,buttonh/2),kollabel);
+					GUI.Label (new Rect(buttonw*0.8f,Screen.height-buttonh,buttonw/2,buttonh/2),kollabel);
 					if(PlayerPrefs.GetInt("vodka")==maxitem)
 					{
 						GUI.contentColor=Color.red;
 					}
-					GUI.Label (new Rect(buttonw*0.785f,Screen.height-buttonh*1,buttonw/2,buttonh/2),PlayerPrefs.GetInt("vodka").ToString());
+					GUI.Label (new Rect(buttonw*0.785f,Screen.height-buttonh,buttonw/2,buttonh/2),PlayerPrefs.GetInt("vodka").ToString());
 					GUI.contentColor=Color.white;
 				}
 				if(PlayerPrefs.GetInt ("fishCount")!=0){
@@ -361,12 +361,12 @@ public class player : MonoBehaviour {
 							throwfish=false;
 						}
 					}
-					GUI.Label (new Rect(buttonw*2f,Screen.height-buttonh*1,buttonw/2,buttonh/2),kollabel);
+					GUI.Label (new Rect(buttonw*2f,Screen.height-buttonh,buttonw/2,buttonh/2),kollabel);
 					if(PlayerPrefs.GetInt("fishCount")==maxitem)
 					{
 						GUI.contentColor=Color.red;
 					}
-					GUI.Label (new Rect(buttonw*1.9785f,Screen.height-buttonh*1,buttonw/2,buttonh/2),PlayerPrefs.GetInt("fishCount").ToString());
+					GUI.Label (new Rect(buttonw*1.9785f,Screen.height-buttonh,buttonw/2,buttonh/2),PlayerPrefs.GetInt("fishCount").ToString());
 					GUI.contentColor=Color.white;
 				}
 				// A cast is allowed only when no other action (fishing, drinking, throwing) is
@@ -386,7 +386,6 @@ public class player : MonoBehaviour {
 						{
 							fishing=true;
 							Instantiate(poplavok,new Vector3(transform.position.x,-14,0),Quaternion.identity);
-							anim.SetTrigger("start_fish");
 							anim.SetTrigger("start_fish");
 						}
 					
@@ -495,7 +494,7 @@ public class player : MonoBehaviour {
 		if(!gameover)
 		{
 			if(!paused&&!bearhit)
-			rigidbody.velocity=new Vector3(ice.rotation.z*-100/(5+PlayerPrefs.GetInt("drag")),-2-1*System.Math.Abs(ice.rotation.z*-100/5),0);
+			rigidbody.velocity=new Vector3(ice.rotation.z*-100/(5+PlayerPrefs.GetInt("drag")),-2-System.Math.Abs(ice.rotation.z*-100/5),0);
 			if(fall)
 			{
 				rigidbody.AddForce(Vector3.down*30000);
@@ -504,7 +503,7 @@ public class player : MonoBehaviour {
 			{
 				// The drag upgrade weakens the wind push. With drag 3, addto = 1, so wind is
 				// halved.
-				float addto=(float)System.Convert.ToDouble(PlayerPrefs.GetInt("drag"))/3f;
+				float addto=PlayerPrefs.GetInt("drag")/3f;
 				
 				if( Input.GetKey(KeyCode.A)||(Input.GetMouseButton(0)&&Input.mousePosition.x<buttonw*2&&Input.mousePosition.y<Screen.height-buttonh&&Input.mousePosition.y>buttonh))
 				{
@@ -628,7 +627,7 @@ public class player : MonoBehaviour {
 				bearhitime-=Time.deltaTime;
 				// The bear knock-back pushes right with a speed that decays to 0 over 1 s, while z
 				// is held at -0.1.
-				gameObject.transform.Translate(Vector3.right*Time.deltaTime*bearhitime*30);
+				transform.Translate(Vector3.right*Time.deltaTime*bearhitime*30);
 				transform.position=new Vector3(transform.position.x,transform.position.y,-0.1f);
 				if(bearhitime<0)
 				{
@@ -677,12 +676,7 @@ public class player : MonoBehaviour {
 						// so a stale overlap can't be reused.
 						catch_timer-=Time.deltaTime;
 						if(catch_timer<=0)
-						{	fishing=false;
-							try{
-							}
-							catch{
-								Debug.Log("nothing");
-							}
+						{
 							fishing=false;
 							anim.ResetTrigger("start_fish");
 							anim.ResetTrigger("start_fish_ok");
@@ -690,7 +684,6 @@ public class player : MonoBehaviour {
 							anim.SetTrigger("return");
 							success_fish=false;
 							success_vodka=false;
-							fishing=false;
 						}
 					}
 				}
@@ -723,7 +716,7 @@ public class player : MonoBehaviour {
 							anim.ResetTrigger("go_right");
 							anim.SetTrigger("return");
 							idle=true;
-							transform.rotation=ice.transform.rotation;
+							transform.rotation=ice.rotation;
 						}
 					}
 				}

@@ -74,7 +74,6 @@ namespace UnityEngine {
 
 		public void SetActive(bool value) { activeSelf = value; }
 
-		public GameObject gameObject { get { return this; } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
