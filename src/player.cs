@@ -378,7 +378,7 @@ public class player : MonoBehaviour {
 						// Both bounds are int, so this is the integer Range: from -3+success
 						// inclusive up to 8 exclusive. With "success" 0 there are 11 outcomes, and
 						// the 3 negative ones force a miss even when something is under the
-						// penguin.
+						// player.
 						float chance=Random.Range(-3+PlayerPrefs.GetInt("success"),8);
 						// A miss casts the float at depth -14. A catch casts it at -16 and marks
 						// the overlapped object as caught.
@@ -705,7 +705,7 @@ public class player : MonoBehaviour {
 						idle=false;
 					}
 				
-					// The penguin returns to idle and realigns with the floe only when nothing is
+					// The player returns to idle and realigns with the floe only when nothing is
 					// held anymore.
 					if(Input.GetKeyUp(KeyCode.A)||Input.GetKeyUp(KeyCode.D)||Input.GetMouseButtonUp(0))
 					{
@@ -756,7 +756,7 @@ public class player : MonoBehaviour {
 		{
 			anim.SetTrigger("fallleft");
 			fall=true;
-			// On falling, the penguin stops colliding with the floe so it can drop through into
+			// On falling, the player stops colliding with the floe so it can drop through into
 			// the water.
 			Physics.IgnoreCollision(collider,GameObject.FindGameObjectWithTag("mainice").collider);
 		}
@@ -768,7 +768,7 @@ public class player : MonoBehaviour {
 		}
 	}
 	void OnTriggerStay(Collider other){
-		// When a fish and a drink overlap the penguin at once, the fish flag is dropped, so the
+		// When a fish and a drink overlap the player at once, the fish flag is dropped, so the
 		// drink branch wins.
 		if(success_vodka&&success_fish)
 		{
@@ -796,7 +796,7 @@ public class player : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Tapping the penguin while in drink mode consumes one drink and restores warmth to 100.
+	/// Tapping the player while in drink mode consumes one drink and restores warmth to 100.
 	/// </summary>
 	void OnMouseDown(){
 		if(throwvodka&&temperature>0)
